@@ -2,7 +2,7 @@ using CrossCOM.ASCOMAccess;
 using CrossCOM.Device;
 using CrossCOM.Rotator;
 using CrossCOM.Telescope;
-using Optec;
+using Jalrobex;
 using System;
 using System.Diagnostics;
 using System.Threading;

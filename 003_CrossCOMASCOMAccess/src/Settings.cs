@@ -74,6 +74,7 @@ namespace CrossCOM.ASCOMAccess
         public class SettingsData
         {
             public string TelescopeProgID { get; set; } = "ASCOM.Simulator.Telescope";            
+            public string RotatorProgID { get; set; } = "ASCOM.Simulator.Rotator";
         }
 
         #endregion
