@@ -227,9 +227,9 @@ namespace AltAzEngine.Tests
             new Rotator().Connected = true;
             Func<string[]> lines = () => log.ToString().Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
 
-            Thread.Sleep(500);
+            Wait.Until(() => lines().Length > 0);
             int earlier = lines().Length;
-            Thread.Sleep(300);
+            Wait.Until(() => lines().Length > earlier);
             AppDomain.CurrentDomain.SetData("able", Core.AbleToDerotate);
             AppDomain.CurrentDomain.SetData("earlier", earlier);
             AppDomain.CurrentDomain.SetData("later", lines().Length);
