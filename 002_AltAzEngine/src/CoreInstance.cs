@@ -189,7 +189,7 @@ namespace AltAzEngine
                 {
                     // While derotating, moves under 6 steps of error are not reported as moving,
                     // so small corrective nudges stay invisible to callers.
-                    if (ErrorInSteps < 6 && Rotator.IsMoving)
+                    if (Math.Abs(ErrorInSteps) < 6 && Rotator.IsMoving)
                     {
                         return false;
                     }

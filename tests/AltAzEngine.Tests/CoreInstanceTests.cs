@@ -7,7 +7,8 @@ namespace AltAzEngine.Tests
     {
         /// <summary>
         /// At the equator a star due east has a parallactic angle of +90 in the engine's sign, so a
-        /// sky angle of 30 needs the rotator at 300.
+        /// sky angle of 30 needs the rotator at 300. Once settled, a large move in the negative
+        /// direction is reported as moving.
         /// </summary>
         [Fact]
         public void AnInstanceHoldsTheSkyAngleOnItsOwnRotator()
@@ -23,6 +24,11 @@ namespace AltAzEngine.Tests
                 && Wait.Distance(core.RotatorPosition, 300) <= core.Rotator.StepSize / 2));
             Assert.Equal(90, core.ParallacticAngle, 3);
             Assert.Equal(30, core.CorrectedPosition, 1);
+
+            // Sky angle 270 needs the rotator at 180: a 120 degree turn in the negative direction,
+            // far more than the 6 steps of error that IsMoving hides.
+            core.MoveRotator(270);
+            Assert.True(Wait.Until(() => core.IsMoving && core.ErrorInSteps < -6));
         }
     }
 }
