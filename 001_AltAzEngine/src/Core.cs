@@ -45,10 +45,10 @@ namespace AltAzEngine
         public static float TargetPostion { get; private set; }
         
         //lat access
-        static TimeSpan NextLatitudeUpdateTime = DateTime.Now.TimeOfDay;
+        static DateTime NextLatitudeUpdateTime = DateTime.Now;
 
         //rotator access
-        static TimeSpan NextRotatorUpdateTime = DateTime.Now.TimeOfDay;
+        static DateTime NextRotatorUpdateTime = DateTime.Now;
         static bool RotatorConnected = false;
 
         public static bool ReverseDerotation { get; set; }
@@ -342,11 +342,11 @@ namespace AltAzEngine
                 // Reading the telescope's latitude is slow, so it is refreshed at most twice a
                 // second. On failure the old value is kept, and the next try waits for the gate to
                 // open again.
-                if(DateTime.Now.TimeOfDay > NextLatitudeUpdateTime)
+                if(DateTime.Now > NextLatitudeUpdateTime)
                 {
                     try
                     {
-                        NextLatitudeUpdateTime = DateTime.Now.TimeOfDay.Add(new TimeSpan(0, 0, 0, 0, 500));
+                        NextLatitudeUpdateTime = DateTime.Now.Add(new TimeSpan(0, 0, 0, 0, 500));
 
                         CachedLatitude = myTelescope.SiteLatitude;
                     }
@@ -426,11 +426,11 @@ namespace AltAzEngine
         {
             get
             {                
-                if (DateTime.Now.TimeOfDay > NextRotatorUpdateTime)
+                if (DateTime.Now > NextRotatorUpdateTime)
                 {
                     try
                     {
-                        NextRotatorUpdateTime = DateTime.Now.TimeOfDay.Add(new TimeSpan(0, 0, 0, 0, 250));
+                        NextRotatorUpdateTime = DateTime.Now.Add(new TimeSpan(0, 0, 0, 0, 250));
                         RotatorConnected = myRotator.Connected;
                     }
                     catch

@@ -432,14 +432,11 @@ namespace AltAzEngine
         {
             get
             {
-                // Compares times of day only, so just after midnight the stored next time from the
-                // previous evening stays ahead and updates pause until that time comes round
-                // again.
-                if (DateTime.Now.TimeOfDay > NextLatitudeUpdateTime)
+                if (DateTime.Now > NextLatitudeUpdateTime)
                 {
                     try
                     {
-                        NextLatitudeUpdateTime = DateTime.Now.TimeOfDay.Add(new TimeSpan(0, 0, 0, 0, 500));
+                        NextLatitudeUpdateTime = DateTime.Now.Add(new TimeSpan(0, 0, 0, 0, 500));
                         // The next time is set before the read, so a failing read is retried only
                         // after 500 ms and the old latitude is kept until then.
                         CachedLatitude = Telescope.SiteLatitude;
@@ -530,11 +527,11 @@ namespace AltAzEngine
             {
                 // Connection state is refreshed at most every 250 ms; a thrown read counts as
                 // disconnected until the next check.
-                if (DateTime.Now.TimeOfDay > NextRotatorUpdateTime)
+                if (DateTime.Now > NextRotatorUpdateTime)
                 {
                     try
                     {
-                        NextRotatorUpdateTime = DateTime.Now.TimeOfDay.Add(new TimeSpan(0, 0, 0, 0, 250));
+                        NextRotatorUpdateTime = DateTime.Now.Add(new TimeSpan(0, 0, 0, 0, 250));
                         RotatorConnected = Rotator.Connected;
                     }
                     catch
@@ -589,12 +586,12 @@ namespace AltAzEngine
         /// <summary>
         /// Cache the latitude update times to not overdrive the serial ports.
         /// </summary>
-        private TimeSpan NextLatitudeUpdateTime = DateTime.Now.TimeOfDay;
+        private DateTime NextLatitudeUpdateTime = DateTime.Now;
 
         /// <summary>
         /// Cache the rotator connection check times to not overdrive the serial ports.
         /// </summary>
-        private TimeSpan NextRotatorUpdateTime = DateTime.Now.TimeOfDay;
+        private DateTime NextRotatorUpdateTime = DateTime.Now;
 
         /// <summary>
         /// Last cached value for the parallactic angle (must be cached because calculating the parallactic angle is expensive)
