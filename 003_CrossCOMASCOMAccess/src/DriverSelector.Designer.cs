@@ -35,6 +35,10 @@ namespace CrossCOM.ASCOMAccess
             {
                 components.Dispose();
             }
+            if (disposing)
+            {
+                myTelescope?.Dispose();
+            }
             base.Dispose(disposing);
         }
 

@@ -84,9 +84,11 @@ namespace CrossCOM.ASCOMAccess
         {            
             try
             {                
-                // Every click creates a new driver instance from the stored ProgID. The finally
-                // block restores the cursor even when creation or the driver's dialog throws.
+                // Every click creates a new driver instance from the stored ProgID and releases the
+                // previous one. The finally block restores the cursor even when creation or the
+                // driver's dialog throws.
                 Cursor = Cursors.WaitCursor;
+                myTelescope?.Dispose();
                 myTelescope = new ASCOM.DriverAccess.Telescope(Settings.Default.TelescopeProgID);
                 myTelescope.SetupDialog();                
             }

@@ -264,6 +264,7 @@ namespace CrossCOM.ASCOMAccess
 
         public void Dispose()
         {
+            myRotator?.Dispose();
         }
 
         public void Halt()

@@ -52,12 +52,15 @@ namespace CrossCOM.ASCOMAccess
             {
                 if (iter.ProcessName == curProc.ProcessName)
                     allVals.Add(iter.StartTime);
+                iter.Dispose();
             }
             allVals.Sort();
             ProcessName = curProc.ProcessName;
             // Processes with equal start times share the lower index, because IndexOf returns the
             // first match.
-            InstanceID = allVals.IndexOf(Process.GetProcessById(curProc.Id).StartTime);
+            using (Process self = Process.GetProcessById(curProc.Id))
+                InstanceID = allVals.IndexOf(self.StartTime);
+            curProc.Dispose();
         }
 
 

@@ -63,6 +63,14 @@ namespace CrossCOM.ASCOMAccess
         /// </summary>
         public Telescope(int instanceID, string driverID)
         {
+            description = AttributeAccess.GetDescription(typeof(Telescope));
+            driverInfo = AttributeAccess.GetDriverInfo(typeof(Telescope));
+            driverVersion = AttributeAccess.GetDriverVersion(typeof (Telescope));
+            driverName = AttributeAccess.GetDriverName(typeof (Telescope));
+            friendlyName = AttributeAccess.GetFriendlyName(typeof (Telescope));
+            driverGuid = AttributeAccess.GetDriverGuid(typeof (Telescope));
+            instanceIDNumber = instanceID;
+
             Settings.Load();
             try
             {                
@@ -655,6 +663,7 @@ namespace CrossCOM.ASCOMAccess
 
         public void Dispose()
         {
+            myTelescope?.Dispose();
         }
 
         /// <summary>
@@ -669,9 +678,11 @@ namespace CrossCOM.ASCOMAccess
             // Force reinstantiation of the driver with the new ProgID
             try
             {
-                // The field is replaced only once construction succeeds. If it fails, the previous
-                // instance stays in use.
+                // The field is replaced only once construction succeeds, and the previous instance
+                // is then released. If it fails, the previous instance stays in use.
+                var previous = myTelescope;
                 myTelescope = new ASCOM.DriverAccess.Telescope(Settings.Default.TelescopeProgID);
+                previous?.Dispose();
             }
             catch { } 
         }

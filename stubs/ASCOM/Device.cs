@@ -52,6 +52,14 @@ namespace ASCOM.DriverAccess
             throw new NotImplementedException("Action " + actionName + " is not implemented by " + progID);
         }
 
+        /// <summary>
+        /// Releases the driver, which drops its connection.
+        /// </summary>
+        public void Dispose()
+        {
+            Connected = false;
+        }
+
         public void SetupDialog()
         {
             MessageBox.Show("The simulated " + kind + " " + progID + " has nothing to set up.", progID);

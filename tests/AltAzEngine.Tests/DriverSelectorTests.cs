@@ -29,6 +29,13 @@ namespace AltAzEngine.Tests
                 Assert.Equal("ASCOM.PWI4.Telescope", created.DriverName);
                 Assert.NotEmpty(created.CommandString("mount.field_angle_degs"));
 
+                // One given its driver has the same identity, and lets the driver go when disposed.
+                var given = new CrossCOM.ASCOMAccess.Telescope(0, "ASCOM.Simulator.Telescope");
+                Assert.Equal(created.DriverGUID, given.DriverGUID);
+                given.Connected = true;
+                given.Dispose();
+                Assert.False(given.Connected);
+
                 string shownOnCancel = null;
                 Dialog.Run(null, form =>
                 {
