@@ -93,7 +93,7 @@ namespace AltAzEngine
                 // The mount's own angle is projected forward to the current time on each read.
                 if (UsePWCalculation && IsPW4)
                 {
-                    return (float)PWDataCache.OffsetFA;
+                    return (float)((ReverseDerotation ? -1 : 1) * PWDataCache.OffsetFA);
                 }
                 return LastParallacticAngle;
             }
@@ -287,7 +287,7 @@ namespace AltAzEngine
                             PWDataCache = new PWData(csv, rate);
                         }
 
-                        return (float)PWDataCache.OffsetFA;
+                        return (float)(reverse * PWDataCache.OffsetFA);
                     }
                     catch(Exception ex)
                     {

@@ -7,7 +7,7 @@ namespace AltAzEngine
     /// <summary>
     /// A rotator exposed to clients. Every member passes straight through to the wrapped driver
     /// except Position, Move and MoveAbsolute, which work in sky angle and go through Core so the
-    /// derotation loop can offset them.
+    /// derotation loop can offset them, and Dispose, which leaves the shared driver open.
     /// </summary>
     public class Rotator : IRotator
     {
@@ -194,9 +194,7 @@ namespace AltAzEngine
 
         public void Dispose()
         {
-            // This disposes the shared driver that Core also uses, so the loop's later calls on it
-            // come after disposal.
-            Core.myRotator.Dispose();
+            // The driver is Core's, shared with the loop and other clients, so it stays open.
         }
     }
 }

@@ -5,9 +5,9 @@ using System.Collections;
 namespace AltAzEngine
 {
     /// <summary>
-    /// A telescope exposed to clients. Every member passes straight through to the shared driver
-    /// held by Core, so clients and the derotation loop see the same connection and state. No
-    /// member adds logic of its own.
+    /// A telescope exposed to clients. Every member but Dispose passes straight through to the
+    /// shared driver held by Core, so clients and the derotation loop see the same connection and
+    /// state. No member adds logic of its own.
     /// </summary>
     public class Telescope : ITelescope
     {
@@ -370,8 +370,7 @@ namespace AltAzEngine
 
         public void Dispose()
         {
-            // This disposes the driver shared with the derotation loop, not a private copy.
-            Core.myTelescope.Dispose();
+            // The driver is Core's, shared with the loop and other clients, so it stays open.
         }
 
         public void AbortSlew()

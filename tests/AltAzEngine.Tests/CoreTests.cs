@@ -92,6 +92,12 @@ namespace AltAzEngine.Tests
             rotator.Move(20);
             Assert.True(Settles(320));
             Assert.Equal(50, rotator.Position, 1);
+
+            // Another client disposing its wrappers leaves the drivers that the loop shares open.
+            new Telescope().Dispose();
+            new Rotator().Dispose();
+            telescope.SlewToAltAz(180, 30);
+            Assert.True(Settles(50));
         }
 
         [Fact]
@@ -150,12 +156,14 @@ namespace AltAzEngine.Tests
                 telescope.Connected = true;
                 Point(0, 90, 30);
 
-                // Only the geometric angle is reversed: the mount's is taken as it comes.
+                // The mount's angle is negated, then reversed as the geometric one would be.
                 Core.ReverseDerotation = true;
                 Core.UsePWCalculation = true;
                 double fieldAngle = double.Parse(telescope.CommandString("mount.field_angle_degs"), CultureInfo.CurrentCulture);
                 Assert.Equal(-90, fieldAngle, 3);
-                Assert.True(Wait.Until(() => Math.Abs(Core.ParallacticAngle - 90) < 0.01));
+                rotator.MoveAbsolute(30);
+                Assert.True(Settles(120));
+                Assert.Equal(-90, Core.ParallacticAngle, 2);
             }
             Assert.False(Core.IsPW4);
         }
