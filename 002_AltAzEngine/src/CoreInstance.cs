@@ -64,7 +64,7 @@ namespace AltAzEngine
                 {
                     // Extrapolates the cached mount field angle to the current time rather than
                     // returning the last raw reading.
-                    return (float)PWDataCache.OffsetFA;
+                    return (float)((ReverseDerotation ? -1 : 1) * PWDataCache.OffsetFA);
                 }
                 return LastParallacticAngle;
             }
@@ -398,7 +398,7 @@ namespace AltAzEngine
                     try
                     {
                         // Both mount values are negated so they share the sign convention of the
-                        // computed angle; ReverseDerotation is not applied on this path.
+                        // computed angle; ReverseDerotation is applied on return, as below.
                         var currentFieldAngle = -1.0 * Convert.ToDouble(Telescope.CommandString("mount.field_angle_degs", false));
                         var currentRate = -1.0 * Convert.ToDouble(Telescope.CommandString("mount.field_angle_rate_degs_per_sec", false));
                         // A new snapshot is taken only when the angle changes, so OffsetFA keeps
@@ -407,7 +407,7 @@ namespace AltAzEngine
                         {
                             PWDataCache = new PWData(currentFieldAngle, currentRate);
                         }
-                        return (float)PWDataCache.OffsetFA;
+                        return (float)(DirectionFactor * PWDataCache.OffsetFA);
                     }
                     catch (Exception e)
                     {

@@ -30,5 +30,31 @@ namespace AltAzEngine.Tests
             core.MoveRotator(270);
             Assert.True(Wait.Until(() => core.IsMoving && core.ErrorInSteps < -6));
         }
+
+        /// <summary>
+        /// The mount's own field angle (-90 here, negated to 90) is reversed as the computed one
+        /// is, so a sky angle of 30 needs the rotator at 120.
+        /// </summary>
+        [Fact]
+        public void ReverseDerotationAlsoFlipsTheMountsFieldAngle()
+        {
+            var core = new CoreInstance(2);
+            using (new StoredSettings())
+            {
+                Dialog.Choose("ASCOM.PWI4.Telescope", core.Telescope);
+                core.Telescope.Connected = true;
+                core.Rotator.Connected = true;
+                core.Telescope.SiteLatitude = 0;
+                core.Telescope.SlewToAltAz(90, 30);
+                core.ReverseDerotation = true;
+                core.UsePWCalculation = true;
+                core.MoveRotator(30);
+
+                Assert.True(Wait.Until(() => core.IsPW4 && !core.Rotator.IsMoving
+                    && Wait.Distance(core.RotatorPosition, 120) <= core.Rotator.StepSize / 2));
+                Assert.Equal(-90, core.ParallacticAngle, 2);
+            }
+            Dialog.Run(null, form => { }, core.Telescope);
+        }
     }
 }

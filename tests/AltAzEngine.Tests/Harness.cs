@@ -51,11 +51,12 @@ namespace AltAzEngine.Tests
     static class Dialog
     {
         /// <summary>
-        /// Opens the dialog through AltAzEngine.Telescope.SetupDialog with the chooser set to
-        /// answer chooserAnswer (null: cancelled), runs the steps on it and presses OK. Message
-        /// boxes that the steps raise are closed and their captions returned.
+        /// Opens the dialog through the telescope's SetupDialog (AltAzEngine.Telescope when none is
+        /// given) with the chooser set to answer chooserAnswer (null: cancelled), runs the steps on
+        /// it and presses OK. Message boxes that the steps raise are closed and their captions
+        /// returned.
         /// </summary>
-        public static List<string> Run(string chooserAnswer, Action<Form> steps)
+        public static List<string> Run(string chooserAnswer, Action<Form> steps, CrossCOM.Telescope.ITelescope telescope = null)
         {
             var captions = new List<string>();
             var timer = new System.Windows.Forms.Timer { Interval = 100 };
@@ -88,7 +89,7 @@ namespace AltAzEngine.Tests
             timer.Start();
             try
             {
-                new Telescope().SetupDialog();
+                (telescope ?? new Telescope()).SetupDialog();
             }
             finally
             {
@@ -101,9 +102,9 @@ namespace AltAzEngine.Tests
         /// <summary>
         /// Chooses the driver and presses OK, so the engine's telescope then wraps it.
         /// </summary>
-        public static void Choose(string progID)
+        public static void Choose(string progID, CrossCOM.Telescope.ITelescope telescope = null)
         {
-            Run(progID, form => Click(form, "ChooseTeleBTN"));
+            Run(progID, form => Click(form, "ChooseTeleBTN"), telescope);
         }
 
         public static void Click(Form form, string name)
