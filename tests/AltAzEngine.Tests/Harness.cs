@@ -100,7 +100,8 @@ namespace AltAzEngine.Tests
         }
 
         /// <summary>
-        /// Chooses the driver and presses OK, so the engine's telescope then wraps it.
+        /// Chooses the driver and presses OK, so the telescope (the engine's when none is given)
+        /// then wraps it.
         /// </summary>
         public static void Choose(string progID, CrossCOM.Telescope.ITelescope telescope = null)
         {
