@@ -279,12 +279,12 @@ namespace AltAzEngine
                     try
                     {
                         //angle reversal for N system
-                        double csv = -1 * Convert.ToDouble(myTelescope.CommandString("mount.field_angle_degs", false));
+                        double fieldAngle = -1 * Convert.ToDouble(myTelescope.CommandString("mount.field_angle_degs", false));
                         double rate = -1 * Convert.ToDouble(myTelescope.CommandString("mount.field_angle_rate_degs_per_sec", false));
 
-                        if(PWDataCache.FieldAngle != csv)
+                        if(PWDataCache.FieldAngle != fieldAngle)
                         {
-                            PWDataCache = new PWData(csv, rate);
+                            PWDataCache = new PWData(fieldAngle, rate);
                         }
 
                         return (float)(reverse * PWDataCache.OffsetFA);
