@@ -269,8 +269,7 @@ namespace AltAzEngine
         public CoreInstance(int ID)
         {
             Rotator = new CrossCOM.ASCOMAccess.Rotator(ID);
-            var workerRef = new ThreadStart(DerotationThreadWorker);
-            derotationThread = new Thread(workerRef);
+            derotationThread = new Thread(DerotationThreadWorker);
             derotationThread.IsBackground = true;
             // Background thread, so it never keeps the process alive; the loop has no exit
             // condition.

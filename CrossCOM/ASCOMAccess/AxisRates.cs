@@ -65,7 +65,7 @@ namespace CrossCOM.ASCOMAccess
         internal AxisRates(ASCOM.DeviceInterface.IAxisRates AR, CrossCOM.Telescope.TelescopeAxes axis)
         {
             this.axis = axis;
-            if ((int)axis >= 0 && (int)axis <= 2)
+            if (axis >= CrossCOM.Telescope.TelescopeAxes.axisPrimary && axis <= CrossCOM.Telescope.TelescopeAxes.axisTertiary)
             {
                 int pos = 0;
                 rates = new Rate[AR.Count];
