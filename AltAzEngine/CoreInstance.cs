@@ -327,8 +327,8 @@ namespace AltAzEngine
                                         else
                                         {
                                             var corrected = (LastRotatorAngle + LastError + 720) % 360;
-                            MoveRotatorMonitor(corrected);
-                        }
+                                            MoveRotatorMonitor(corrected);
+                                        }
                                     }
                                     catch
                                     {
