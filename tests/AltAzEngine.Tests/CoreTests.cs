@@ -231,9 +231,15 @@ namespace AltAzEngine.Tests
         static void StartWithStoredDriver()
         {
             var log = new StringWriter();
-            Console.SetError(TextWriter.Synchronized(log));
+            var synchronizedLog = TextWriter.Synchronized(log);
+            Console.SetError(synchronizedLog);
             new Rotator().Connected = true;
-            Func<string[]> lines = () => log.ToString().Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+            // The loop writes from its own thread: read under the lock its writes take.
+            Func<string[]> lines = () =>
+            {
+                lock (synchronizedLog)
+                    return log.ToString().Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+            };
 
             Wait.Until(() => lines().Length > 0);
             int earlier = lines().Length;
